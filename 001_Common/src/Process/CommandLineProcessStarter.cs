@@ -229,7 +229,7 @@ namespace Common.Process
                     this.stdoutContent.Append(this.standardStreamStyleStringToStringConversion.StandardStreamStyleStringToString(e.Data) + Environment.NewLine);
                     if (commandLineProcessStarterOptions.WhenRedirectingStandardStreams_AlsoWriteToPreviousStandardStreams)
                     {
-                        Console.Out.WriteLine(this.standardStreamStyleStringToStringConversion.StandardStreamStyleStringToString(e.Data));
+                        System.Console.Out.WriteLine(this.standardStreamStyleStringToStringConversion.StandardStreamStyleStringToString(e.Data));
                     }
                 }
             }
@@ -248,7 +248,7 @@ namespace Common.Process
                     this.stderrContent.Append(this.standardStreamStyleStringToStringConversion.StandardStreamStyleStringToString(e.Data) + Environment.NewLine);
                     if (commandLineProcessStarterOptions.WhenRedirectingStandardStreams_AlsoWriteToPreviousStandardStreams)
                     {
-                        Console.Error.WriteLine(this.standardStreamStyleStringToStringConversion.StandardStreamStyleStringToString(e.Data));
+                        System.Console.Error.WriteLine(this.standardStreamStyleStringToStringConversion.StandardStreamStyleStringToString(e.Data));
                     }
                 }
             }

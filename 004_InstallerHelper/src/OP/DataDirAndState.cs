@@ -27,9 +27,9 @@ namespace InstallerHelper.OP
 
             Directory.CreateDirectory(backupDirPath);
             // Copy only what is needed for the new version install.
-            CopyFromDataDirToDataBackupDir_OneFile(ProductPathSymbolicName.Version_DataDir);
+            CopyFromDataDirToDataBackupDir_OneFile(ProductPathSymbolicName.DATADIR_licenseDOTtxt);
 
-            // Logged as copied even when the version file was absent or the copy failed.
+            // Logged as copied even when the licence file was absent or the copy failed.
             Logger.Debug($"<< Copied files from <DataDir> to '{backupDirPath}'.");
         }
 
@@ -48,10 +48,10 @@ namespace InstallerHelper.OP
             Logger.Debug(">>");
 
             string dataDirBakDir = new ExoticDirectories().GetDataDir_Backup_Dir();
-            // This method only logs; no file is copied back, and
-            // CopyFromDataBackupDirToDataDir_OneFile is not called here.
+            // Copies back the file that BeforeUninstall_BackupState saved.
             if (Directory.Exists(dataDirBakDir))
             {
+                CopyFromDataBackupDirToDataDir_OneFile(ProductPathSymbolicName.DATADIR_licenseDOTtxt);
                 Logger.Debug($"Copied files from '{dataDirBakDir}' to <DataDir>.");
             }
 

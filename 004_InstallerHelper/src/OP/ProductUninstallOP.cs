@@ -35,7 +35,7 @@ namespace InstallerHelper.OP
 
                 BestEffortFileManagement bestEffortFileManagement = new BestEffortFileManagement();
                 bestEffortFileManagement.TryDeleteDirectoryRecursive(
-                    new ProductPaths().GetDirectoryPath(ProductPathSymbolicName.ProductInstallDir), 10);
+                    new ProductPaths().GetDirectoryPath(ProductPathSymbolicName.INSTALLDIR), 10);
 
                 watchdogSelfKiller.Stop();
             }
@@ -45,11 +45,11 @@ namespace InstallerHelper.OP
 
         private void DoTheRest()
         {
-            // The version file's content is passed as the product edition for the licence release.
-            string productEdition = new StoreInDataDir(ProductPathSymbolicName.Version_DataDir).ReadString();
+            // The licence file's content is the licence key to release.
+            string licenseKey = new StoreInDataDir(ProductPathSymbolicName.DATADIR_licenseDOTtxt).ReadString();
 
             // A failed licence release is only logged; uninstall continues.
-            if (!new CallHomeManager(productEdition).RemoveLicense())
+            if (!new CallHomeManager(licenseKey).RemoveLicense())
             {
                 Logger.Information("Uninstall web call failed.");
             }

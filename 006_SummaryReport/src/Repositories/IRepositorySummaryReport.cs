@@ -1,0 +1,10 @@
+using System.Collections.Generic;
+using SummaryReport.Models;
+
+namespace SummaryReport.Repositories
+{
+    public interface IRepositorySummaryReport
+    {
+        IList<SummaryReportModel> GetDataSource();
+    }
+}

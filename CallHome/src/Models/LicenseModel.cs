@@ -1,0 +1,7 @@
+namespace CallHome.Models
+{
+    public class LicenseModel
+    {
+        public string Key { get; set; }
+    }
+}

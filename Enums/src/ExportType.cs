@@ -1,0 +1,9 @@
+namespace Enums
+{
+    public enum ExportType
+    {
+        Csv,
+        Xlsx,
+        Pdf
+    }
+}
