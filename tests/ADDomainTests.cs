@@ -8,7 +8,7 @@ namespace Tests
 {
     public class ADDomainTests : IDisposable
     {
-        static readonly string ProductdebugXml = new ProductPaths().GetDirectoryPath(ProductPathSymbolicName.DATADIR) + ProductFileName.ProductdebugXml;
+        static readonly string ProductdebugXml = DataFolder.DirectoryPath + ProductFileName.ProductdebugXml;
 
         readonly string userDomain = Environment.GetEnvironmentVariable("USERDOMAIN");
         readonly string userDnsDomain = Environment.GetEnvironmentVariable("USERDNSDOMAIN");
@@ -19,6 +19,7 @@ namespace Tests
             Environment.SetEnvironmentVariable("USERDOMAIN", userDomain);
             Environment.SetEnvironmentVariable("USERDNSDOMAIN", userDnsDomain);
             File.Delete(ProductdebugXml);
+            DataFolder.DeleteIfEmpty();
         }
 
         [Fact]
@@ -50,7 +51,7 @@ namespace Tests
         [Fact]
         public void ProductdebugSwitch_AnswersTrue_OnlyWhenOn()
         {
-            Directory.CreateDirectory(Path.GetDirectoryName(ProductdebugXml));
+            Directory.CreateDirectory(DataFolder.DirectoryPath);
             File.WriteAllText(ProductdebugXml, "<productdebug><bpforcenoaddomaindetection>false</bpforcenoaddomaindetection></productdebug>");
             Assert.False(detection.IsADDomainTheADDomainToWhichThisComputerIsJoined_CurrentThreadRunsAsUserFromTheADDomainToWhichThisComputerIsJoined("OTHER"));
 

@@ -25,12 +25,16 @@ namespace Tests
 
         public void Dispose()
         {
-            Directory.Delete(scratchDir, true);
+            if (Directory.Exists(scratchDir))
+            {
+                Directory.Delete(scratchDir, true);
+            }
             File.Delete(LicenceFile);
             if (Directory.Exists(BackupDir))
             {
                 Directory.Delete(BackupDir, true);
             }
+            DataFolder.DeleteIfEmpty();
         }
 
         /// <summary>
@@ -60,7 +64,7 @@ namespace Tests
         [Fact]
         public void Uninstall_BacksUpLicence_StopsProcesses_TriesToReleaseLicence_DeletesInstallFolder()
         {
-            Directory.CreateDirectory(Path.GetDirectoryName(LicenceFile));
+            Directory.CreateDirectory(DataFolder.DirectoryPath);
             File.WriteAllText(LicenceFile, "KEY-1");
 
             var run = Run("--Uninstall");
@@ -71,6 +75,20 @@ namespace Tests
             Assert.Contains("(404) Not Found", run.Log);
             Assert.Contains("Uninstall web call failed.", run.Log);
             Assert.False(Directory.Exists(installDir));
+        }
+
+        [Fact]
+        public void BackedUpLicence_IsCopiedBackToDataFolder()
+        {
+            Directory.CreateDirectory(DataFolder.DirectoryPath);
+            File.WriteAllText(LicenceFile, "KEY-2");
+            DataDirAndState dataDirAndState = new DataDirAndState();
+            dataDirAndState.BeforeUninstall_BackupState();
+            File.Delete(LicenceFile);
+
+            dataDirAndState.CopyFromDataBackupDirToDataDir();
+
+            Assert.Equal("KEY-2", File.ReadAllText(LicenceFile));
         }
 
         [Fact]

@@ -63,6 +63,22 @@ namespace Tests
     {
     }
 
+    public static class DataFolder
+    {
+        public static readonly string DirectoryPath = new ProductPaths().GetDirectoryPath(ProductPathSymbolicName.DATADIR);
+
+        /// <summary>
+        /// Removes the data folder a test made, once nothing is left in it.
+        /// </summary>
+        public static void DeleteIfEmpty()
+        {
+            if (Directory.Exists(DirectoryPath) && Directory.GetFileSystemEntries(DirectoryPath).Length == 0)
+            {
+                Directory.Delete(DirectoryPath);
+            }
+        }
+    }
+
     /// <summary>
     /// What a process's log gains from the moment this is made.
     /// </summary>
