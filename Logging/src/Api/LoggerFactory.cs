@@ -41,7 +41,7 @@ namespace Logging.Api
         {
             try
             {
-                string line = $"{DateTime.Now:yyyy-MM-dd HH:mm:ss.fff} {level} [{System.Threading.Thread.CurrentThread.ManagedThreadId}] {type.FullName} {message}" +
+                string line = $"{DateTime.Now:yyyy-MM-dd HH:mm:ss.fff} {level} {type.FullName} {message}" +
                     (exception != null ? " " + exception : string.Empty) + Environment.NewLine;
                 lock (FileLock)
                 {
