@@ -103,8 +103,7 @@ namespace Tests
             {
                 IniFile iniFile = new IniFile(filePath);
 
-                // A key is found only after a line break, so the first line is never read.
-                Assert.Equal(string.Empty, iniFile.Read("First"));
+                Assert.Equal("1", iniFile.Read("First"));
                 Assert.Equal("1", iniFile.Read("A"));
                 Assert.Equal("end", iniFile.Read("Last"));
                 Assert.Equal("1", iniFile.Improve("A", "initial"));

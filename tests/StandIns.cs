@@ -36,8 +36,7 @@ namespace Tests
 
         public void WriteProductOverrideIni(string filePath)
         {
-            // IniFile finds a key only after a line break.
-            File.WriteAllText(filePath, Environment.NewLine + IniFile_Key.NonAutoupdate_BaseUri + "=" + licenceServiceUri + Environment.NewLine);
+            File.WriteAllText(filePath, IniFile_Key.NonAutoupdate_BaseUri + "=" + licenceServiceUri + Environment.NewLine);
         }
 
         public void Dispose()

@@ -3,6 +3,7 @@ using System.Reflection;
 using System.Security.Cryptography.X509Certificates;
 using System.Linq;
 using Logging.Api;
+using Pinvoke;
 
 namespace Verifier
 {
@@ -177,9 +178,9 @@ namespace Verifier
 
             try
             {
-                var cert = new X509Certificate2(filePath);
+                using var cert = new X509Certificate2(filePath);
 
-                var chain = new X509Chain();
+                using var chain = new X509Chain();
                 chain.ChainPolicy.RevocationMode = X509RevocationMode.Online;
                 chain.ChainPolicy.RevocationFlag = X509RevocationFlag.EntireChain;
                 chain.ChainPolicy.VerificationFlags = X509VerificationFlags.NoFlag;
@@ -225,6 +226,16 @@ namespace Verifier
                         Logger.Error($"Certificate chain error: {status.StatusInformation}.");
                         return isValid;
                     }
+                }
+
+                // The certificate alone does not vouch for the file: the signature must match the
+                // file's content, so a file changed after it was signed is refused. Revocation was
+                // checked with the chain above.
+                int trustResult = WintrustDll.VerifyFileSignature(filePath);
+                if (trustResult != 0)
+                {
+                    Logger.Error($"The digital signature does not match the file: WinVerifyTrust result 0x{trustResult:X8}.");
+                    return isValid;
                 }
 
                 isValid = true;

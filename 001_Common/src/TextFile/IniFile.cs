@@ -35,7 +35,8 @@ namespace Common.TextFile
 
             // The value runs to the next line break, or to the end of the file when the last line
             // has none. Example: "\r\nAutoupdate_Channel=beta\r\n" gives "beta".
-            result = new String.ExtractorFromString().GetStringBetween(fileContent, Environment.NewLine + keyName + "=", Environment.NewLine, true);
+            // The line break put before the text lets a key on the first line be found too.
+            result = new String.ExtractorFromString().GetStringBetween(Environment.NewLine + fileContent, Environment.NewLine + keyName + "=", Environment.NewLine, true);
             return result;
         }
 

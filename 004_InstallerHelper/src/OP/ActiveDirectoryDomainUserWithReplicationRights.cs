@@ -93,10 +93,10 @@ namespace InstallerHelper.OP
             Guid DS_Control_Access1 = new Guid("1131f6ad-9c07-11d1-f79f-00c04fc2dcd2"); // DS-Replication-Get-Changes-All
             Guid DS_Control_Access2 = new Guid("1131f6aa-9c07-11d1-f79f-00c04fc2dcd2"); // DS-Replication-Get-Changes
 
-            DirectoryEntry root = new DirectoryEntry("LDAP://" + computerAdDomain);
+            using DirectoryEntry root = new DirectoryEntry("LDAP://" + computerAdDomain);
             // The escaped name makes special characters match literally instead of changing the
             // filter.
-            DirectorySearcher dirSearch = new DirectorySearcher(
+            using DirectorySearcher dirSearch = new DirectorySearcher(
                 root,
                 "(&(objectCategory=user)(samAccountName=" + EscapeLdapFilterValue(samAccountName_UserNameWithoutDomain) + "))",
                 new[] { "distinguishedName", "objectSid" }
@@ -134,11 +134,12 @@ namespace InstallerHelper.OP
             Logger.Debug("Reading extra properties for user.");
 
             // Get all groups the given user is (indirect) member of
-            dirSearch = new DirectorySearcher(new DirectoryEntry("LDAP://" + userDn), "(objectClass=*)", new[] { "tokenGroupsNoGCAcceptable" }, SearchScope.Base);
+            using DirectoryEntry userEntry = new DirectoryEntry("LDAP://" + userDn);
+            using DirectorySearcher groupSearch = new DirectorySearcher(userEntry, "(objectClass=*)", new[] { "tokenGroupsNoGCAcceptable" }, SearchScope.Base);
             // The search above is Base scope on the user's DN because tokenGroupsNoGCAcceptable is
             // a constructed attribute returned only for a base search. It holds nested group
             // memberships too.
-            userResult = dirSearch.FindOne();
+            userResult = groupSearch.FindOne();
             if (userResult == null)
             {
                 throw new KeyNotFoundException($"Cannot find entry related to groups for user '{samAccountName_UserNameWithoutDomain}'.");
@@ -156,7 +157,7 @@ namespace InstallerHelper.OP
             userGroups.AddRange(attributes.OfType<Object>().Select(g => new SecurityIdentifier(g as Byte[], 0).ToString()));
 
             // Only the DACL is requested. Asking for the SACL as well would need extra privilege.
-            DirectoryEntry domainEntry = new DirectoryEntry("LDAP://" + computerAdDomain)
+            using DirectoryEntry domainEntry = new DirectoryEntry("LDAP://" + computerAdDomain)
             {
                 Options =
                 {
