@@ -73,9 +73,9 @@ namespace InstallerHelper
         {
             CancellationToken cancellationToken = (CancellationToken)obj;
 
-            DateTime nowDateTime = DateTime.Now;
+            DateTime startDateTime = DateTime.Now;
 
-            while ((DateTime.Now - nowDateTime).TotalMilliseconds < countOfMillisecondsThisProcessIsAllowedToRun &&
+            while ((DateTime.Now - startDateTime).TotalMilliseconds < countOfMillisecondsThisProcessIsAllowedToRun &&
                    !cancellationToken.IsCancellationRequested)
             {
                 // Polling every 250 ms means the exit can come late. With a 1000 ms limit, it
@@ -85,7 +85,7 @@ namespace InstallerHelper
 
             // Cancellation is checked again so that a Stop arriving during the last sleep prevents
             // the exit.
-            if ((DateTime.Now - nowDateTime).TotalMilliseconds >= countOfMillisecondsThisProcessIsAllowedToRun &&
+            if ((DateTime.Now - startDateTime).TotalMilliseconds >= countOfMillisecondsThisProcessIsAllowedToRun &&
                 !cancellationToken.IsCancellationRequested)
             {
                 Logger.Error($"The countOfMillisecondsThisProcessIsAllowedToRun {countOfMillisecondsThisProcessIsAllowedToRun} have passed. Killing this process.");

@@ -175,8 +175,8 @@ namespace Common.Process
             using (TemporaryFileWithAutoDelete batchTmp = new TemporaryFileWithAutoDelete(".bat"))
             {
                 File.WriteAllText(batchTmp.FilePath, batchFileContent);
-                string taskkill = "cmd.exe /c call \"" + batchTmp.FilePath + "\"";
-                System.Diagnostics.Process process = StartCommandLineStartingWithCmdexe(taskkill, commandLineProcessStarterOptions);
+                string commandLine = "cmd.exe /c call \"" + batchTmp.FilePath + "\"";
+                System.Diagnostics.Process process = StartCommandLineStartingWithCmdexe(commandLine, commandLineProcessStarterOptions);
                 result = WaitForProcess(process, commandLineProcessStarterOptions);
             }
             return result;
@@ -188,8 +188,8 @@ namespace Common.Process
             // path. A script that exits before its last line leaves the file behind.
             string tmp = new TempFilePath().CreateTempFilePath(".bat");
             File.WriteAllText(tmp, batchFileContent + Environment.NewLine + "del \"%~f0\" & exit" + Environment.NewLine);
-            string taskkill = "cmd.exe /c \"" + tmp + "\"";
-            return StartCommandLineStartingWithCmdexe(taskkill, commandLineProcessStarterOptions);
+            string commandLine = "cmd.exe /c \"" + tmp + "\"";
+            return StartCommandLineStartingWithCmdexe(commandLine, commandLineProcessStarterOptions);
         }
 
         public ResultOfWaitForProcess RunBatchFileContentWithCmdexe(string batchFileContent)
@@ -280,10 +280,10 @@ namespace Common.Process
             {
                 return textAsStandardStreamStyleString;
             }
-            bool areOnlyEvenCharsAreBackslashZero = AreOnlyEvenCharsBackslashZero(textAsStandardStreamStyleString);
+            bool areOnlyEvenCharsBackslashZero = AreOnlyEvenCharsBackslashZero(textAsStandardStreamStyleString);
             string result = textAsStandardStreamStyleString;
             // Odd lengths are left as they are, since UTF-16 needs byte pairs.
-            if (areOnlyEvenCharsAreBackslashZero && (textAsStandardStreamStyleString.Length % 2 == 0))
+            if (areOnlyEvenCharsBackslashZero && (textAsStandardStreamStyleString.Length % 2 == 0))
             {
                 List<byte> bytes = new List<byte>(textAsStandardStreamStyleString.Length - 2);
                 foreach (char ch in textAsStandardStreamStyleString)

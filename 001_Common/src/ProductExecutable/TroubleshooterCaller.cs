@@ -9,9 +9,9 @@ namespace Common.ProductExecutable
         public void DisableVerboseLog_IfTimeIntervalHasPassed()
         {
             // Started without waiting; the caller does not wait for the troubleshooter to finish.
-            string commandLine = GetPathOfTroubleshooterExe();
+            string troubleshooterExe = GetPathOfTroubleshooterExe();
             // The path is quoted so directories with spaces stay one argument.
-            string commandLineStartingWithCmdexe = $"cmd.exe /c \"{commandLine}\" --DisableVerboseLog --IfTimeIntervalHasPassed";
+            string commandLineStartingWithCmdexe = $"cmd.exe /c \"{troubleshooterExe}\" --DisableVerboseLog --IfTimeIntervalHasPassed";
             new CommandLineProcessStarter().StartCommandLineStartingWithCmdexe(commandLineStartingWithCmdexe);
         }
 
@@ -26,17 +26,17 @@ namespace Common.ProductExecutable
 
         public void EnableVerboseLog(bool doNotRestart = false)
         {
-            string commandLine = GetPathOfTroubleshooterExe();
+            string troubleshooterExe = GetPathOfTroubleshooterExe();
             string doNotRestartString = doNotRestart ? " --DoNotRestart" : string.Empty;
-            string commandLineStartingWithCmdexe = $"cmd.exe /c \"{commandLine}\" --EnableVerboseLog{doNotRestartString}";
+            string commandLineStartingWithCmdexe = $"cmd.exe /c \"{troubleshooterExe}\" --EnableVerboseLog{doNotRestartString}";
             // Blocks until the troubleshooter exits.
             new CommandLineProcessStarter().RunCommandLineStartingWithCmdexe(commandLineStartingWithCmdexe);
         }
 
         public void StopProcesses()
         {
-            string commandLine = GetPathOfTroubleshooterExe();
-            string commandLineStartingWithCmdexe = $"cmd.exe /c \"{commandLine}\" --StopProcesses";
+            string troubleshooterExe = GetPathOfTroubleshooterExe();
+            string commandLineStartingWithCmdexe = $"cmd.exe /c \"{troubleshooterExe}\" --StopProcesses";
             new CommandLineProcessStarter().RunCommandLineStartingWithCmdexe(commandLineStartingWithCmdexe);
         }
     }

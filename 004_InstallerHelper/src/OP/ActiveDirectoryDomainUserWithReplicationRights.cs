@@ -90,8 +90,8 @@ namespace InstallerHelper.OP
             Logger.Debug($">> AD domain '{computerAdDomain}' user name '{samAccountName_UserNameWithoutDomain}'");
 
             // Constants
-            Guid DS_Control_Access1 = new Guid("1131f6ad-9c07-11d1-f79f-00c04fc2dcd2"); // DS-Replication-Get-Changes-All
-            Guid DS_Control_Access2 = new Guid("1131f6aa-9c07-11d1-f79f-00c04fc2dcd2"); // DS-Replication-Get-Changes
+            Guid DS_Replication_Get_Changes_All = new Guid("1131f6ad-9c07-11d1-f79f-00c04fc2dcd2"); // DS-Replication-Get-Changes-All
+            Guid DS_Replication_Get_Changes = new Guid("1131f6aa-9c07-11d1-f79f-00c04fc2dcd2"); // DS-Replication-Get-Changes
 
             using DirectoryEntry root = new DirectoryEntry("LDAP://" + computerAdDomain);
             // The escaped name makes special characters match literally instead of changing the
@@ -176,12 +176,12 @@ namespace InstallerHelper.OP
 
             // Both rights must be granted. The first check short-circuits, so the second is read
             // only when the first passes.
-            if (DoesPrincipalHaveExtendedRight(domainSecurityObject, userGroups, DS_Control_Access2) == false)
+            if (DoesPrincipalHaveExtendedRight(domainSecurityObject, userGroups, DS_Replication_Get_Changes) == false)
             {
                 return false;
             }
 
-            return DoesPrincipalHaveExtendedRight(domainSecurityObject, userGroups, DS_Control_Access1);
+            return DoesPrincipalHaveExtendedRight(domainSecurityObject, userGroups, DS_Replication_Get_Changes_All);
         }
 
         /// <summary>

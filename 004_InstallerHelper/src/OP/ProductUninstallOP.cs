@@ -31,7 +31,7 @@ namespace InstallerHelper.OP
                 // Processes are stopped before deleting so their files are not locked.
                 StopProcesses();
 
-                DoTheRest();
+                RemoveLicense();
 
                 BestEffortFileManagement bestEffortFileManagement = new BestEffortFileManagement();
                 bestEffortFileManagement.TryDeleteDirectoryRecursive(
@@ -43,7 +43,7 @@ namespace InstallerHelper.OP
             Logger.Debug("<<");
         }
 
-        private void DoTheRest()
+        private void RemoveLicense()
         {
             // The licence file's content is the licence key to release.
             string licenseKey = new StoreInDataDir(ProductPathSymbolicName.DATADIR_licenseDOTtxt).ReadString();
