@@ -44,7 +44,7 @@ namespace Tests
         (int ExitStatus, string Log) Run(string arguments)
         {
             string configuration = Path.GetFileName(Path.GetDirectoryName(AppDomain.CurrentDomain.BaseDirectory.TrimEnd(Path.DirectorySeparatorChar)));
-            string buildDir = Path.Combine(StandIns.RepositoryDir, "004_InstallerHelper", "bin", configuration, "net48");
+            string buildDir = Path.Combine(StandIns.RepositoryDir, "InstallerHelper", "bin", configuration, "net48");
             Directory.CreateDirectory(installDir);
             foreach (string filePath in Directory.GetFiles(buildDir))
             {
